@@ -1,0 +1,8 @@
+namespace Cynevel.IP21Batch
+{
+	public enum DialectEnum
+	{
+		Standard,
+		ExitStatus
+	}
+}
