@@ -582,7 +582,7 @@ namespace Cynevel.IP21Batch {
 					AtBatch21ApplicationInterface.BatchQuery batchQuery = Area.BatchQuery;
 					batchQuery.Clear();
 
-					if( Dialect == DialectEnum.IP21 ) {
+					if( Dialect == DialectEnum.Standard ) {
 						batchQuery.CharacteristicConditions.Add ( Area.StartTimeCharacteristic, 1, atOperatorEnum.atLessThanOrEqual, end, null, 1, null, 1, null, 1, null, 1 );
 						batchQuery.CharacteristicConditions.Add ( Status, 1, atOperatorEnum.atEqual, StatusValueRunning, null, 1, null, 1, null, 1, null, 1 );
 
