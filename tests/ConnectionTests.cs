@@ -63,6 +63,15 @@ namespace Cynevel.IP21Batch.Tests
 
                 Assert.Equal (new object[] { "B2", "Phase2", "B", "B2", null }, connection.ReadCurrentData (tags));
             }
+
+            // B2 and then B3 run, each with U1 (Phase1) started; B2's last step (Step2) stays its phase
+            Configuration configuration = Plugin.ExampleConfiguration();
+            configuration.Servers[0].Nodes[0].FilterCompareValue = "B|C";
+            configuration.Servers[0].Nodes[0].PhaseValues[0].StepConfigs[0] = new StepConfig { Name = "U1", Instance = 2 };
+            using (Connection connection = Plugin.Connect (configuration.XMLSave))
+            {
+                Assert.Equal (new object[] { "Phase2" }, connection.ReadCurrentData (new[] { Plugin.Tags (connection.GetNode (0).GetNode (0))[1] }));
+            }
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace AtBatch21ApplicationInterface
             string datapath = Path.Combine (Path.GetDirectoryName (dllpath), "AtBatch21.xml");
 
             XmlSerializer serializer = new XmlSerializer (typeof (List<BatchDataSource>), new XmlRootAttribute ("AtBatch21"));
-            using (FileStream stream = new FileStream (datapath, FileMode.Open))
+            using (FileStream stream = new FileStream (datapath, FileMode.Open, FileAccess.Read))
             {
                 this.dataSources = (List<BatchDataSource>)serializer.Deserialize (stream);
             }

@@ -90,7 +90,7 @@ namespace Cynevel.IP21Batch
             if (fileInfo.Exists)
             {
                 XmlSerializer serializer = new XmlSerializer (typeof (Configuration));
-                using (FileStream stream = new FileStream (filepath, System.IO.FileMode.Open))
+                using (FileStream stream = new FileStream (filepath, System.IO.FileMode.Open, FileAccess.Read))
                 {
                     using (XmlReader reader = XmlReader.Create (stream))
                     {

@@ -249,8 +249,8 @@ namespace Cynevel.IP21Batch {
 							Connection.LogMessage ( string.Format ( "Node::GetCurrentSyntheticPhaseID: Found step in batch, see if step should be used, Start: {0} End: {1}", stepinformations[j].StepTimes.begin, stepinformations[j].StepTimes.end ) );
 
 							if( ( j + 1 ) < stepinformations.Count ) {
-								if( stepinformations[j + 1].StepTimes.begin == DateTime.MinValue ) {
-									//Next step doesn't have a start time, so use current step.
+								if( stepinformations[j + 1].StepTimes.begin == DateTime.MinValue || stepinformations[j + 1].BatchName != batches[i] ) {
+									//Next step doesn't have a start time or belongs to another batch, so use current step.
 
 									Connection.LogMessage ( string.Format ( "Node::GetCurrentSyntheticPhaseID: Next step doesn't have a start time, use current step. Return configured phase Name: {0}", stepinformations[j].PhaseName ) );
 
