@@ -18,10 +18,10 @@ namespace Cynevel.IP21Batch
         {
             //Set config path
             string dllpath = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            string logpath = Path.ChangeExtension (dllpath, ".xml");
+            string configpath = Path.ChangeExtension (dllpath, ".xml");
 
             //Open XML-file
-            this.Configuration = Cynevel.IP21Batch.Configuration.XMLRead (logpath);
+            this.Configuration = Cynevel.IP21Batch.Configuration.XMLRead (configpath);
 
             if (this.Configuration != null)
             {
@@ -30,7 +30,7 @@ namespace Cynevel.IP21Batch
             else
             {
                 //Does the dll config-file exist?
-                FileInfo fileInfo = new FileInfo (logpath);
+                FileInfo fileInfo = new FileInfo (configpath);
                 if (fileInfo.Exists)
                 {
                     this.LogMessage ("Connection: Failed to read XML file, please verify the syntax in the XML file.");
@@ -40,7 +40,7 @@ namespace Cynevel.IP21Batch
                 {
                     this.LogMessage ("Connection: XML file does not exists. Saving default XML file.");
                     this.Configuration = new Configuration();
-                    this.Configuration.XMLSaveDefault (logpath);
+                    this.Configuration.XMLSaveDefault (configpath);
                     return;
                 }
             }
