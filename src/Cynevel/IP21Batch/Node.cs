@@ -211,7 +211,6 @@ namespace Cynevel.IP21Batch {
 				//Get batch time
 				batchtimes[n] = GetBatchTimes ( batches[n], DateTime.Now );
 				//Get step times and store in a list, together with configured Phase Name and current batch name
-				int step = 0;
 				foreach( PhaseValueConfig phasevalue in PhaseValues ) {
 					string phasename = phasevalue.Name;
 					foreach( StepConfig stepconfig in phasevalue.StepConfigs ) {
@@ -222,15 +221,12 @@ namespace Cynevel.IP21Batch {
 
 						Connection.LogMessage ( string.Format ( "Node::GetCurrentSyntheticPhaseID: StepInformation - Batch: {0} Phase Name: {1} Step: {2} Instance: {3} Start: {4} End: {5}", batches[n], phasename, stepname, stepinstance, steptimes.begin, steptimes.end ) );
 
-						step++;
-
 						//Handle use end time as start time
 						if( stepconfig.UseEndTimeAsStartTime == true )
 							stepinformations.Add ( new StepInformation ( batches[n], phasename, stepname, new BatchTimes ( steptimes.end ), true ) );
 						else
 							stepinformations.Add ( new StepInformation ( batches[n], phasename, stepname, steptimes, false ) );
 					}
-					step++;
 				}
 			}
 
@@ -290,7 +286,6 @@ namespace Cynevel.IP21Batch {
 				//Get batch time
 				batchtimes[n] = GetBatchTimes ( batches[n], DateTime.Now );
 				//Get step times and store in a list, together with configured Phase Name and current batch name
-				int step = 0;
 				foreach( PhaseValueConfig phasevalue in PhaseValues ) {
 					string phasename = phasevalue.Name;
 					foreach( StepConfig stepconfig in phasevalue.StepConfigs ) {
@@ -301,15 +296,12 @@ namespace Cynevel.IP21Batch {
 
 						Connection.LogMessage ( string.Format ( "Node::GetHistoricalSyntheticPhaseID: StepInformation - Batch: {0} Phase Name: {1} Step: {2} Start: {3} End: {4}", batches[n], phasename, stepname, steptimes.begin, steptimes.end ) );
 
-						step++;
-
 						//Handle use end time as start time
 						if( stepconfig.UseEndTimeAsStartTime == true )
 							stepinformations.Add ( new StepInformation ( batches[n], phasename, stepname, new BatchTimes ( steptimes.end ), true ) );
 						else
 							stepinformations.Add ( new StepInformation ( batches[n], phasename, stepname, steptimes, false ) );
 					}
-					step++;
 				}
 			}
 
