@@ -362,15 +362,13 @@ namespace Cynevel.IP21Batch {
 		}
 
 		private bool GetSubStepTimes( AtBatch21ApplicationInterface.Subbatch subbatchParameter, int sublevelParameter, ref BatchTimes steptimesParameter, string stepNameParameter, int instanceParameter, string batchIdParameter ) {
-			DateTime dateEnd;
 			//Found level
 			if( sublevelParameter == ( SubLevel + 1 ) ) {
 				if( subbatchParameter.Name == stepNameParameter
 				    && subbatchParameter.Instance == instanceParameter ) {
 					try {
 						steptimesParameter.begin = (DateTime)subbatchParameter.Characteristics.Item ( Area.StartTimeCharacteristic, 0 ).Value;
-						dateEnd = (DateTime)subbatchParameter.Characteristics.Item ( Area.EndTimeCharacteristic, 0 ).Value;
-						steptimesParameter.end = dateEnd;
+						steptimesParameter.end = (DateTime)subbatchParameter.Characteristics.Item ( Area.EndTimeCharacteristic, 0 ).Value;
 					} catch( Exception e ) {
 						//No end time, this must be current batch
 						Connection.LogMessage ( string.Format ( "Node::GetSubStepTimes: Couldn't find end time for: {0} Exception: {1}", subbatchParameter.Name, e.Message ) );
@@ -495,7 +493,7 @@ namespace Cynevel.IP21Batch {
 				if( ParentNode != null )
 					return ParentNode.GetParentNodeInstance ( sublevelParameter );
 				else
-					return new int();
+					return 0;
 			}
 		}
 
@@ -737,7 +735,6 @@ namespace Cynevel.IP21Batch {
 
 		private bool GetSubBatchTimes( AtBatch21ApplicationInterface.Subbatch subbatchParameter, int sublevelParameter, ref BatchTimes batchtimesParameter, string batchIdParameter ) {
 			try {
-				DateTime dateEnd;
 				//Found level
 				if( sublevelParameter == SubLevel ) {
 					//Use instance if one is configured otherwise it is enough with name and filter
@@ -746,8 +743,7 @@ namespace Cynevel.IP21Batch {
 					if( name && instance ) {
 						try {
 							batchtimesParameter.begin = (DateTime)subbatchParameter.Characteristics.Item ( Area.StartTimeCharacteristic, 0 ).Value;
-							dateEnd = (DateTime)subbatchParameter.Characteristics.Item ( Area.EndTimeCharacteristic, 0 ).Value;
-							batchtimesParameter.end = dateEnd;
+							batchtimesParameter.end = (DateTime)subbatchParameter.Characteristics.Item ( Area.EndTimeCharacteristic, 0 ).Value;
 						} catch( Exception e ) {
 							//No end time, this must be current batch
 							Connection.LogMessage ( string.Format ( "Node::GetSubBatchTimes: Couldn't find end time for: {0} Exception: {1}", subbatchParameter.Name, e.Message ) );
