@@ -579,7 +579,7 @@ namespace Cynevel.IP21Batch {
 						batchQuery.CharacteristicConditions.Add ( Area.EndTimeCharacteristic, 1, atOperatorEnum.atGreaterThanOrEqual, begin, null, 1, null, 1, null, 1, null, 1 );
 						batchQuery.CharacteristicConditions.Clause = "1 AND (2 OR 3)";
 					} else {
-						//Dialect IP21SQ
+						//Dialect ExitStatus
 						batchQuery.CharacteristicConditions.Add ( Area.StartTimeCharacteristic, 1, atOperatorEnum.atLessThanOrEqual, end, null, 1, null, 1, null, 1, null, 1 );
 
 						batchQuery.CharacteristicConditions.Add ( Status, 1, atOperatorEnum.atNotEqual, "SUCCESSFUL", null, 1, null, 1, null, 1, null, 1 );
